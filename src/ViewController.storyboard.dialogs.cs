@@ -1,0 +1,10 @@
+using Foundation;
+using AppKit;
+using WhatBot.Data;
+
+namespace WhatBot
+{
+    partial class ViewController
+    {
+    }
+}
