@@ -345,7 +345,7 @@ namespace WhatBot
         {
             // Opens an external emoji web page in the default browser; nothing is inserted into
             // the message.
-            System.Diagnostics.Process.Start("https://www.emojicopy.com/");
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("https://www.emojicopy.com/") { UseShellExecute = true });
         }
 
         partial void btnMessageRandomTag(NSObject sender)

@@ -94,7 +94,7 @@ namespace WhatBot
         /// Strips formatting characters. For example, "+39 (02) 123-456" becomes "3902123456",
         /// while other characters such as dots stay and then fail IsNumeric.
         /// </summary>
-        string CleanNumber(string Number)
+        internal static string CleanNumber(string Number)
         {
             Number = Number.Replace("+", "");
             Number = Number.Replace(" ", "");
@@ -109,7 +109,7 @@ namespace WhatBot
         /// A failed parse leaves num at 0, so empty text, letters, "0", negative values and values
         /// beyond Int64 are all rejected.
         /// </summary>
-        bool IsNumeric(string Number)
+        internal static bool IsNumeric(string Number)
         {
             long num = 0;
             Int64.TryParse(Number, out num);

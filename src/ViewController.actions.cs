@@ -169,7 +169,7 @@ namespace WhatBot
         {
             try
             {
-                System.Diagnostics.Process.Start("https://product-help.example/how-it-works/");
+                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("https://product-help.example/how-it-works/") { UseShellExecute = true });
             }
             catch { }
         }
@@ -236,7 +236,7 @@ namespace WhatBot
 
         partial void btnInsertEmoji_Click(NSObject sender)
         {
-            System.Diagnostics.Process.Start("https://www.emojicopy.com/");
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("https://www.emojicopy.com/") { UseShellExecute = true });
         }
 
         partial void btnInsertFirstName(NSObject sender)

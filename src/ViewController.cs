@@ -113,7 +113,7 @@ namespace WhatBot
             AppPath =  AppContext.BaseDirectory;
 
             // init settings structure
-            string localAppDataPath = Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
+            string localAppDataPath = Environment.GetFolderPath(System.Environment.SpecialFolder.UserProfile);
         
             this.AppSettingsFile = localAppDataPath + "/settings-whatbot.cfg";
             try
@@ -334,6 +334,7 @@ namespace WhatBot
                             UpdateContacts();
                         };
 
+                        ImportManuallyDialog.SettingsFileName = AppSettingsFile;
                         ImportManuallyDialog.Presentor = this;
                     }
 
@@ -957,6 +958,7 @@ namespace WhatBot
 
         private void AddToLog(string Message)
         {
+            Console.WriteLine(Message);
         }
 
         public void RegistrationDialog()
