@@ -187,6 +187,7 @@ namespace AppKit
                 if (control is NSSwitch sw)
                     sw.State = sw.State == 1 ? 0 : 1;
                 control.RaiseActivated();
+                (control as NSPopUpButton)?.Menu.PopUpMenu(null, default, control);
             }
             var trigger = target.Item3;
             if (trigger?.Selector != null)
