@@ -136,7 +136,8 @@ namespace WhatBot
                     System.IO.File.Delete(AppSettingsFile);
                 AppSettings = new Settings();
             }
-
+            // the observer reloads this file, so a new copy's settings are created on disk
+            AppSettings.Save(AppSettingsFile);
 
             IsDemoVersion = (RegisterController.IsValidRegData(AppSettings.RegEmail, AppSettings.RegCode) == 0);
             Title = IsDemoVersion ? "WHATBOT 3.0.4 [UNREGISTERED]" : "WHATBOT 3.0.4 [REGISTERED]";
@@ -713,7 +714,7 @@ namespace WhatBot
                     if (SettingsControlller != null)
                     {
                         SettingsControlller.SettingsFileName = AppSettingsFile;
-                        SettingsControlller.DialogAccepted += (s, e) => { };
+                        SettingsControlller.DialogAccepted += (s, e) => { AppSettings = Settings.Load(AppSettingsFile); };
 
                         SettingsControlller.Presentor = this;
                     }

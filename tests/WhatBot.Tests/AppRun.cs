@@ -36,6 +36,7 @@ namespace WhatBot.Tests
                 RedirectStandardError = true
             };
             start.Environment["HOME"] = Home;
+            start.Environment.Remove("WHATBOT_WHATSAPP_URL");
             if (whatsApp != null)
             {
                 start.Environment["WHATBOT_WHATSAPP_URL"] = whatsApp.Url;
@@ -55,6 +56,15 @@ namespace WhatBot.Tests
             lock (output) Output = output.ToString();
             return this;
         }
+
+        /// <summary>Opens WhatsApp (the stand-in) and waits for the login check.</summary>
+        public static readonly string[] OpenWhatsApp = { "click Open WhatsApp", "wait 8" };
+
+        /// <summary>Imports contacts through the manual import dialog; lines are `Name,Number`.</summary>
+        public static string[] Import(string lines) => new[] { "click Import manually", "type tbNumbers " + lines, "click Import" };
+
+        /// <summary>Sets both sending delays to 0 through the settings dialog.</summary>
+        public static readonly string[] NoDelays = { "click Settings", "type tbDelayStart 0", "type tbDelayEnd 0", "click Apply" };
 
         /// <summary>The part of the output that the n-th `show` printed (from 0).</summary>
         public string Shown(int n)

@@ -87,7 +87,7 @@ namespace WhatBot.Tests
                 "click Register", "Ok", "click Cancel", "show");
             Assert.Contains("ALERT Registration: The registration data are not valid!", app.Output);
             Assert.StartsWith("WHATBOT 3.0.4 [UNREGISTERED]", app.Shown(0));
-            Assert.False(File.Exists(app.SettingsFile));
+            Assert.Null(app.Settings.RegCode);
         }
     }
 }

@@ -54,7 +54,7 @@ namespace WhatBot.Tests
             app.Run(null, "click Import from file", "click Browse", file, "OK", "click Cancel", "show");
             Assert.Contains("ALERT Demo version limit", app.Output);
             Assert.Contains("lblContactsTotal: Total: 0", app.Shown(0));
-            Assert.False(File.Exists(app.SettingsFile));
+            Assert.Empty(app.Settings.Contacts);
         }
 
         [Fact]
