@@ -44,7 +44,6 @@ namespace WhatBot.Tests
                 "click Received messages", "show", "click Export", export,
                 "click Received messages", "click Clear", "Yes", "show", "click OK",
                 "click Clear received", "Yes", "show" }).ToArray());
-            File.WriteAllText("/tmp/recv-" + Guid.NewGuid() + ".txt", app.Output);
             Assert.Matches("tvReceivedMessages: Date \\| Sender \\| Message\n  0: .+ \\| Alice Smith \\| Hi \"there\"", app.Shown(0));
             Assert.Matches("0: .+ \\| Alice Smith \\| chat \\| Hi \"there\"", app.Shown(1));
             Assert.EndsWith(",Alice Smith,chat,\"Hi \"\"there\"\"\"", File.ReadAllText(export).Trim());
