@@ -103,10 +103,17 @@ namespace WhatBot.Tests
             var connected = typeof(ViewController).GetProperty("lblConnect", BindingFlags.Instance | BindingFlags.NonPublic);
             for (int i = 0; i < 60 && ((NSTextField)connected.GetValue(main)).StringValue != "WAPI is connected!"; i++)
                 Thread.Sleep(500);
-            Click("btnImportWAContacts");
-            Thread.Sleep(3000);
-            Click("btnImportWAGroups");
-            Thread.Sleep(3000);
+            try
+            {
+                Click("btnImportWAContacts");
+                Thread.Sleep(3000);
+                Click("btnImportWAGroups");
+                Thread.Sleep(3000);
+            }
+            finally
+            {
+                typeof(WhatsApp).GetMethod("Quit", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(main.API, null);
+            }
             var contacts = Settings.Load(Path.Combine(home, "settings-whatbot.cfg")).Contacts;
             Assert.Equal(new[] { Alice + "@c.us", Bob + "@c.us", "15550001003@c.us", "15550001001-1600000000@g.us" }, contacts.Select(c => c.ID));
             Assert.Equal("Campaign Team", contacts[3].Name);
