@@ -13,13 +13,11 @@ namespace AppKit
     public class NSStoryboardSegue : NSObject
     {
         public string Identifier { get; }
-        public NSObject SourceController { get; }
         public NSObject DestinationController { get; }
 
-        internal NSStoryboardSegue(string identifier, NSObject source, NSObject destination)
+        internal NSStoryboardSegue(string identifier, NSObject destination)
         {
             Identifier = identifier;
-            SourceController = source;
             DestinationController = destination;
         }
     }
@@ -75,7 +73,7 @@ namespace AppKit
         internal void PerformSegue(Trigger trigger, NSObject sender)
         {
             var destination = Storyboard.Instantiate(trigger.SegueDestination);
-            PrepareForSegue(new NSStoryboardSegue(trigger.SegueIdentifier, this, destination), sender);
+            PrepareForSegue(new NSStoryboardSegue(trigger.SegueIdentifier, destination), sender);
             if (trigger.SegueKind == "modal")
                 PresentViewControllerAsModalWindow(destination);
             else

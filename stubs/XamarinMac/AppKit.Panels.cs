@@ -2,16 +2,13 @@
 // takes its answer from the next input line.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using Foundation;
 
 namespace AppKit
 {
     public enum NSAlertStyle
     {
-        Warning = 0,
-        Informational = 1,
-        Critical = 2
+        Warning = 0
     }
 
     public class NSAlert : NSObject
@@ -47,7 +44,6 @@ namespace AppKit
     {
         internal virtual string Kind => "SAVE PANEL";
         public string[] AllowedFileTypes { get; set; } = new string[0];
-        public string Title { get; set; }
         public string Filename { get; private set; }
         public NSUrl Url => Filename == null ? null : new NSUrl(Filename);
 
@@ -70,9 +66,5 @@ namespace AppKit
         internal override string Kind => "OPEN PANEL";
         public static NSOpenPanel OpenPanel => new NSOpenPanel();
         public bool CanChooseFiles { get; set; } = true;
-        public bool CanChooseDirectories { get; set; }
-        public bool AllowsMultipleSelection { get; set; }
-        public string[] Filenames => Filename == null ? new string[0] : new[] { Filename };
-        public NSUrl[] Urls => Filenames.Select(f => new NSUrl(f)).ToArray();
     }
 }

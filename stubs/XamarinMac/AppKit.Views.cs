@@ -13,7 +13,6 @@ namespace AppKit
         public static readonly NSColor Green = new NSColor();
         public static readonly NSColor Red = new NSColor();
         public static readonly NSColor Clear = new NSColor();
-        public static readonly NSColor Black = new NSColor();
     }
 
     public class NSResponder : NSObject

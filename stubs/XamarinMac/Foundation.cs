@@ -95,7 +95,6 @@ namespace Foundation
     {
         private readonly List<nuint> Indexes;
         public NSIndexSet(IEnumerable<int> indexes) { Indexes = indexes.Distinct().OrderBy(i => i).Select(i => (nuint)i).ToList(); }
-        public nuint Count => (nuint)Indexes.Count;
         public IEnumerator<nuint> GetEnumerator() { return Indexes.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
     }
