@@ -691,6 +691,7 @@ namespace WhatBot
                         SchedulerControlller.SettingsFileName = AppSettingsFile;
                         SchedulerControlller.DialogAccepted += (s, e) => 
                         {
+                            AppSettings = Settings.Load(AppSettingsFile);
                             // need to run WhatsApp for sending campaigns
                             if(API==null)
                             {
@@ -970,6 +971,7 @@ namespace WhatBot
             reg_dialog.DialogAccepted += (s, e) =>
             {
                 Console.WriteLine("Dialog accepted");
+                AppSettings = Settings.Load(AppSettingsFile);
                 if (!reg_dialog.IsDemoVersion)
                 {
                     InvokeOnMainThread(() =>

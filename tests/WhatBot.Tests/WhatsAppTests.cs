@@ -60,9 +60,9 @@ namespace WhatBot.Tests
         {
             using var whatsApp = new StandIn();
             string at = DateTime.Now.AddSeconds(35).ToString("yyyy-MM-dd HH:mm:ss");
-            var app = new AppRun().Run(whatsApp, AppRun.OpenWhatsApp.Concat(AppRun.Import($"Alice,{Alice}")).Concat(AppRun.NoDelays)
-                .Concat(new[] { "type textMessage Scheduled", "click Scheduler", "type pickerDateTime " + at, "click OK", "wait 20" })
-                .Concat(new[] { "click Scheduler", "show", "click OK", "wait 30", "click Scheduler", "click Cancel" }).ToArray());
+            var app = new AppRun().Run(whatsApp, AppRun.Import($"Alice,{Alice}").Concat(AppRun.NoDelays)
+                .Concat(new[] { "click Scheduler", "type pickerDateTime " + at, "click OK", "No", "type textMessage Scheduled", "click Open WhatsApp", "wait 45" })
+                .Concat(new[] { "click Scheduler", "show", "click OK", "click Scheduler", "click Cancel" }).ToArray());
             Assert.Contains("pickerDateTime: " + at, app.Shown(0));
             Assert.Contains($"\"{Alice}@c.us\",\"text\":\"Scheduled\"", whatsApp.Sent());
             Assert.Single(app.Settings.SentCampaigns);
