@@ -704,6 +704,8 @@ namespace WhatBot
                             }
                         };
 
+                        SchedulerControlller.DialogCanceled += (s, e) => { AppSettings = Settings.Load(AppSettingsFile); };
+
                         SchedulerControlller.Presentor = this;
                     }
 

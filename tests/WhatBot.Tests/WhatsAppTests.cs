@@ -62,7 +62,7 @@ namespace WhatBot.Tests
             string at = DateTime.Now.AddSeconds(35).ToString("yyyy-MM-dd HH:mm:ss");
             var app = new AppRun().Run(whatsApp, AppRun.Import($"Alice,{Alice}").Concat(AppRun.NoDelays)
                 .Concat(new[] { "click Scheduler", "type pickerDateTime " + at, "click OK", "No", "type textMessage Scheduled", "click Open WhatsApp", "wait 45" })
-                .Concat(new[] { "click Scheduler", "show", "click OK", "click Scheduler", "click Cancel" }).ToArray());
+                .Concat(new[] { "click Scheduler", "show", "click OK", "click Scheduler", "click Cancel", "type textMessage Later" }).ToArray());
             Assert.Contains("pickerDateTime: " + at, app.Shown(0));
             Assert.Contains($"\"{Alice}@c.us\",\"text\":\"Scheduled\"", whatsApp.Sent());
             Assert.Single(app.Settings.SentCampaigns);
