@@ -296,32 +296,28 @@ namespace WhatBot
         //~ - выделить выбранный текст зачёркнутым
         partial void btnMessageSetBold(NSObject sender)
         {
-            // The opening marker is inserted first at the selection start. The closing marker's
-            // position is then read again from SelectedRange, so it depends on how that first
-            // insert moved the selection. The italic and strike actions below follow the same two
-            // steps.
+            // Both positions are read from the selection before the first insert moves it; the
+            // closing marker goes one further, past the opening one. The italic and strike actions
+            // below follow the same steps.
             NSRange r = new NSRange(tbMessage.SelectedRange.Location, 0);
+            NSRange r2 = new NSRange(tbMessage.SelectedRange.Location + tbMessage.SelectedRange.Length + 1, 0);
             tbMessage.InsertText(new NSString("*"), r);
-
-            NSRange r2 = new NSRange(tbMessage.SelectedRange.Location + tbMessage.SelectedRange.Length, 0);
             tbMessage.InsertText(new NSString("*"), r2);
         }
 
         partial void btnMessageSetItalic(NSObject sender)
         {
             NSRange r = new NSRange(tbMessage.SelectedRange.Location, 0);
+            NSRange r2 = new NSRange(tbMessage.SelectedRange.Location + tbMessage.SelectedRange.Length + 1, 0);
             tbMessage.InsertText(new NSString("_"), r);
-
-            NSRange r2 = new NSRange(tbMessage.SelectedRange.Location + tbMessage.SelectedRange.Length, 0);
             tbMessage.InsertText(new NSString("_"), r2);
         }
 
         partial void btnMessageSetStriked(NSObject sender)
         {
             NSRange r = new NSRange(tbMessage.SelectedRange.Location, 0);
+            NSRange r2 = new NSRange(tbMessage.SelectedRange.Location + tbMessage.SelectedRange.Length + 1, 0);
             tbMessage.InsertText(new NSString("~"), r);
-
-            NSRange r2 = new NSRange(tbMessage.SelectedRange.Location + tbMessage.SelectedRange.Length, 0);
             tbMessage.InsertText(new NSString("~"), r2);
         }
 

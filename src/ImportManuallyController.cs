@@ -144,6 +144,7 @@ namespace WhatBot
             // The whole text is reparsed from scratch, so the list always matches the current
             // contents of the text view.
             Contacts = new List<Contact>();
+            int Duplicates = 0;
             foreach (string line in allLines)
             {
                 // Semicolons and pipes become commas, so "Ann;123" and "Ann|123" parse the same
@@ -190,6 +191,7 @@ namespace WhatBot
                     if (cbRemoveDuplicates.State == NSCellStateValue.On)
                     {
                         if (Contacts.Find(delegate (Contact x) { return x.Number == cnt.Number; }) != null) {
+                            Duplicates++;
                             continue;
                         }
 
@@ -199,9 +201,8 @@ namespace WhatBot
             }
 
             lblTotal.StringValue = string.Format("Total lines: {0}", allLines.Length);
-            // This is all lines minus the contacts kept, so blank and invalid lines also count.
-            // For example, 10 lines with one repeat and one blank line show 2.
-            lblDuplicates.StringValue = string.Format("Duplicates found: {0}", allLines.Length - Contacts.Count);
+            // Only the repeated numbers that were left out count; blank and invalid lines don't.
+            lblDuplicates.StringValue = string.Format("Duplicates found: {0}", Duplicates);
 
             // Once created, the data source is updated in place and the table is reloaded instead
             // of being rebound.

@@ -52,7 +52,7 @@ namespace WhatBot
         {
             base.ViewWillAppear();
 
-            AppSettings = Settings.Load(AppSettingsFile);
+            AppSettings = Settings.Load(AppSettingsFile) ?? new Settings();
 
             ContactsDataSource = new ContactsDataSource(AppSettings.Contacts);
             tvContacts.DataSource = ContactsDataSource;

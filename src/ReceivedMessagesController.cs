@@ -69,7 +69,7 @@ namespace WhatBot
         {
             base.ViewWillAppear();
 
-            AppSettings = Settings.Load(SettingsFileName);
+            AppSettings = Settings.Load(SettingsFileName) ?? new Settings();
          
             // Without the table outlet no source is built, and DataSource stays null.
             if(tvMessages!=null)

@@ -55,7 +55,7 @@ namespace WhatBot
         {
             base.ViewWillAppear();
 
-            AppSettings = Settings.Load(SettingsFileName);
+            AppSettings = Settings.Load(SettingsFileName) ?? new Settings();
 
             // With no stored time, the picker keeps the value it started with.
             if (AppSettings.CampaignSendingTime != null)
@@ -73,31 +73,30 @@ namespace WhatBot
         }
 
         /// <summary>
-        /// Converts the reference instant to local time, then adds the NSDate's seconds since that
-        /// reference, so the result is a local DateTime. A null date gives null.
+        /// Adds the NSDate's seconds to the reference instant in UTC, then converts the sum to local
+        /// time, so the offset is that of the picked date. A null date gives null.
         /// </summary>
         private DateTime? NSDateToDateTime(NSDate date)
         {
             if (date == null)
                 return null;
             DateTime ret = new DateTime(2001, 1, 1, 0, 0, 0);
-            ret = TimeZone.CurrentTimeZone.ToLocalTime(ret);
-            return ret.AddSeconds(date.SecondsSinceReferenceDate);
+            ret = ret.AddSeconds(date.SecondsSinceReferenceDate);
+            return TimeZone.CurrentTimeZone.ToLocalTime(ret);
         }
 
         /// <summary>
-        /// Inverse of NSDateToDateTime. It subtracts the same local reference instant and hands the
-        /// difference in seconds to NSDate. For example, a DateTime one hour after that local
-        /// reference becomes an NSDate 3600 seconds after the reference.
+        /// Inverse of NSDateToDateTime. It converts the date to UTC, subtracts the reference instant
+        /// and hands the difference in seconds to NSDate. For example, a DateTime one hour after that
+        /// reference in UTC becomes an NSDate 3600 seconds after the reference.
         /// </summary>
         private NSDate DateTimeToNSDate(DateTime? date)
         {
             DateTime ret = new DateTime(2001, 1, 1, 0, 0, 0);
-            ret = TimeZone.CurrentTimeZone.ToLocalTime(ret);
             if (date == null)
                 return null;
             else
-                return NSDate.FromTimeIntervalSinceReferenceDate((date.Value - ret).TotalSeconds);
+                return NSDate.FromTimeIntervalSinceReferenceDate((TimeZone.CurrentTimeZone.ToUniversalTime(date.Value) - ret).TotalSeconds);
         }
 
         /// <summary>

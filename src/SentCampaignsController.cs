@@ -64,7 +64,7 @@ namespace WhatBot
         {
             base.ViewWillAppear();
 
-            Settings settings = Settings.Load(SettingsFileName);
+            Settings settings = Settings.Load(SettingsFileName) ?? new Settings();
          
             // Without the table outlet no source is built.
             if(tvCampaigns != null)

@@ -63,7 +63,7 @@ namespace WhatBot
             base.ViewWillAppear();
 
             // Loaded fresh on each appearance, so the fields show what is on disk.
-            Settings settings = Settings.Load(SettingsFileName);
+            Settings settings = Settings.Load(SettingsFileName) ?? new Settings();
 
             tbDelayStart.StringValue = settings.DelayStart.ToString();
             tbDelayEnd.StringValue = settings.DelayEnd.ToString();
@@ -102,7 +102,7 @@ namespace WhatBot
         {
             // Reloaded rather than reusing the copy from ViewWillAppear, so other settings take
             // whatever is on disk at apply time.
-            var settings = Settings.Load(SettingsFileName);
+            var settings = Settings.Load(SettingsFileName) ?? new Settings();
             int result = 0;
             // When parsing fails, TryParse sets the out value to 0, so "abc" or an empty field
             // stores 0. The two delays are stored as entered, and no order between them is

@@ -432,24 +432,24 @@ namespace WhatBot
         partial void btnSetBold_Click(NSObject sender)
         {
             NSRange r1 = new NSRange() { Location = textMessage.SelectedRange.Location, Length = 0 };
+            NSRange r2 = new NSRange() { Location = textMessage.SelectedRange.Location + textMessage.SelectedRange.Length + 1, Length = 0 };
             textMessage.InsertText(new NSString("*"), r1);
-            NSRange r2 = new NSRange() { Location = textMessage.SelectedRange.Location + textMessage.SelectedRange.Length, Length = 0 };
             textMessage.InsertText(new NSString("*"), r2);
         }
 
         partial void btnSetItalic_Click(NSObject sender)
         {
             NSRange r1 = new NSRange() { Location = textMessage.SelectedRange.Location, Length = 0 };
+            NSRange r2 = new NSRange() { Location = textMessage.SelectedRange.Location + textMessage.SelectedRange.Length + 1, Length = 0 };
             textMessage.InsertText(new NSString("_"), r1);
-            NSRange r2 = new NSRange() { Location = textMessage.SelectedRange.Location + textMessage.SelectedRange.Length, Length = 0 };
             textMessage.InsertText(new NSString("_"), r2);
         }
 
         partial void btnSetStriked_Click(NSObject sender)
         {
             NSRange r1 = new NSRange() { Location = textMessage.SelectedRange.Location, Length = 0 };
+            NSRange r2 = new NSRange() { Location = textMessage.SelectedRange.Location + textMessage.SelectedRange.Length + 1, Length = 0 };
             textMessage.InsertText(new NSString("~"), r1);
-            NSRange r2 = new NSRange() { Location = textMessage.SelectedRange.Location + textMessage.SelectedRange.Length, Length = 0 };
             textMessage.InsertText(new NSString("~"), r2);
         }
 

@@ -42,13 +42,16 @@ namespace WhatBot
             ObserverTask = Task.Factory.StartNew(() =>
             {
                 int delay_ms = 10 * 1000;
+                // each check of the scheduler starts where the last one ended
+                DateTime scheduler_from = DateTime.Now;
                 while (!ObserverIsStopped)
                 {
+                    DateTime scheduler_to = DateTime.Now.AddMilliseconds(delay_ms);
                     
                     // check new messages if API is inited
                     if(API!=null)
                     {
-                        AppSettings = Settings.Load(AppSettingsFile);
+                        AppSettings = Settings.Load(AppSettingsFile) ?? AppSettings;
                         // check login & connection state
                         API.CheckState();
                         if (API.IsLoggedIn)
@@ -83,12 +86,12 @@ namespace WhatBot
 
                         // check scheduler
                         if (AppSettings.CampaignSendingTime != null &&
-                            AppSettings.CampaignSendingTime >= DateTime.Now &&
-                            AppSettings.CampaignSendingTime < DateTime.Now.AddMilliseconds(delay_ms))
+                            AppSettings.CampaignSendingTime >= scheduler_from &&
+                            AppSettings.CampaignSendingTime < scheduler_to)
                         {
                             if (cancellationTokenSource == null)
                                 cancellationTokenSource = new System.Threading.CancellationTokenSource();
-                            SendCampaign(cancellationTokenSource.Token, true);
+                            InvokeOnMainThread(() => SendCampaign(cancellationTokenSource.Token, true));
                             AddToLog("The campaign was sent!");
                         }
 
@@ -99,6 +102,7 @@ namespace WhatBot
                         AddToLog("API is not inited! All processing was skipped");
                     }
 
+                    scheduler_from = scheduler_to;
                     System.Threading.Thread.Sleep(delay_ms);
                 }
             });
@@ -774,7 +778,7 @@ namespace WhatBot
                                 string[] Keywords = AutoReply.Keywords.Trim().Split(',');
                                 foreach (string keyword in Keywords)
                                 {
-                                    if (Message.Message.IndexOf(keyword.Trim(), StringComparison.InvariantCultureIgnoreCase) > -1)
+                                    if (keyword.Trim() != "" && Message.Message.IndexOf(keyword.Trim(), StringComparison.InvariantCultureIgnoreCase) > -1)
                                     {
                                         // send autoreply
                                         if (AutoReply.Message.Trim() != "")
@@ -790,6 +794,8 @@ namespace WhatBot
                                                 API.SendFile(attach.FileName, Message.SenderContact.ID, CreateMessage(attach.Caption, Message.SenderContact));
                                             }
                                         }
+                                        // one reply a rule, however many of its keywords match
+                                        break;
                                     }
                                 }
                             }
@@ -844,7 +850,7 @@ namespace WhatBot
                                 MessagesSent++;
 
                             // sending delay
-                            SendingDelay(MessagesSent);
+                            await SendingDelay(MessagesSent);
                         }
 
                         // send attachments
@@ -866,7 +872,7 @@ namespace WhatBot
                                     CreateMessage(AppSettings.Attachments[i_attachment].Caption, AppSettings.Contacts[i]));
 
                                 // sending delay
-                                SendingDelay(MessagesSent);
+                                await SendingDelay(MessagesSent);
                             }
                         }
 
@@ -902,18 +908,18 @@ namespace WhatBot
             catch { }
         }
 
-        private void SendingDelay(int MessagesSent)
+        private async Task SendingDelay(int MessagesSent)
         {
             int delay_send_ms = (int)Math.Round(AppSettings.DelayStart * 1000 + rnd.NextDouble() * (AppSettings.DelayEnd - AppSettings.DelayStart) * 1000);
 
             // sending delay
-            System.Threading.Thread.Sleep(delay_send_ms);
+            await Task.Delay(delay_send_ms);
 
             // sleeping
             // pause for 1 min each batch msgs
-            if (AppSettings.ActivateSleep && MessagesSent % AppSettings.SleepAfter == 0)
+            if (AppSettings.ActivateSleep && AppSettings.SleepAfter > 0 && MessagesSent % AppSettings.SleepAfter == 0)
             {
-                System.Threading.Thread.Sleep(AppSettings.SleepFor*1000);
+                await Task.Delay(AppSettings.SleepFor*1000);
             }
         }
 

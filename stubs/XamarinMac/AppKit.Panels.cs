@@ -29,6 +29,7 @@ namespace AppKit
         /// <summary>Prints the alert and takes a button's title or number (1, 2, ...); the first button returns 1000.</summary>
         public nint RunModal()
         {
+            MainLoop.EnsureUIThread();
             Console.WriteLine("ALERT {0}: {1} [{2}]", MessageText, InformativeText, string.Join(" / ", Buttons));
             string answer = MainLoop.ReadLine()?.Trim();
             if (answer == null)
@@ -50,6 +51,7 @@ namespace AppKit
         /// <summary>Prints the panel's prompt and takes a path; an empty line cancels (0), a path confirms (1).</summary>
         public nint RunModal()
         {
+            MainLoop.EnsureUIThread();
             Console.WriteLine("{0} ({1}):", Kind, string.Join(", ", AllowedFileTypes));
             string answer = MainLoop.ReadLine()?.Trim();
             if (answer == null)

@@ -52,6 +52,13 @@ namespace AppKit
             }
         }
 
+        /// <summary>Throws off the main thread, as Xamarin.Mac's debug builds do when a view or alert is used there.</summary>
+        internal static void EnsureUIThread()
+        {
+            if (MainThreadId != -1 && Environment.CurrentManagedThreadId != MainThreadId)
+                throw new AppKitThreadAccessException();
+        }
+
         private static void RunPosted(int timeoutMs)
         {
             if (Posted.TryTake(out Action action, timeoutMs))
@@ -87,6 +94,11 @@ namespace AppKit
             Console.Out.Flush();
             Environment.Exit(0);
         }
+    }
+
+    public class AppKitThreadAccessException : Exception
+    {
+        public AppKitThreadAccessException() : base("AppKit was called off the main thread.") { }
     }
 
     internal static class TextFront

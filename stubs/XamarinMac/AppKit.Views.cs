@@ -35,7 +35,8 @@ namespace AppKit
     {
         internal string OutletName;
         public NSView[] Subviews { get; internal set; } = new NSView[0];
-        public bool Hidden { get; set; }
+        private bool IsHidden;
+        public bool Hidden { get { return IsHidden; } set { MainLoop.EnsureUIThread(); IsHidden = value; } }
         public string Identifier { get; set; }
         public CGRect AccessibilityFrame { get; set; }
 
@@ -51,7 +52,8 @@ namespace AppKit
     public class NSControl : NSView
     {
         internal Trigger Trigger;
-        public virtual string StringValue { get; set; } = "";
+        private string Value = "";
+        public virtual string StringValue { get { return Value; } set { MainLoop.EnsureUIThread(); Value = value; } }
         public bool Enabled { get; set; } = true;
         public event EventHandler Activated;
         internal void RaiseActivated() { Activated?.Invoke(this, EventArgs.Empty); }
@@ -116,18 +118,14 @@ namespace AppKit
             InsertText(text, SelectedRange);
         }
 
-        /// <summary>Replaces the range; a selection lying at or after it moves by the change in length.</summary>
+        /// <summary>Replaces the range as typing does, leaving the caret after the new text.</summary>
         public void InsertText(NSObject text, NSRange range)
         {
             string insert = text.ToString();
             int location = Math.Min((int)range.Location, Text.Length);
             int length = Math.Min((int)range.Length, Text.Length - location);
             Text = Text.Substring(0, location) + insert + Text.Substring(location + length);
-            NSRange selected = SelectedRange;
-            if (selected.Location == range.Location && selected.Length == range.Length)
-                SelectedRange = new NSRange(location + insert.Length, 0);
-            else if (selected.Location >= range.Location)
-                SelectedRange = new NSRange(selected.Location + insert.Length - length, selected.Length);
+            SelectedRange = new NSRange(location + insert.Length, 0);
             TextDidChange?.Invoke(this, EventArgs.Empty);
         }
 

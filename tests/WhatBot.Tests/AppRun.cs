@@ -14,6 +14,7 @@ namespace WhatBot.Tests
         public static readonly string Configuration = new DirectoryInfo(AppContext.BaseDirectory).Parent.Name;
         public string Home = Directory.CreateTempSubdirectory("whatbot-home").FullName;
         public string Output = "";
+        public string TZ;
 
         public string SettingsFile => Path.Combine(Home, "settings-whatbot.cfg");
         public Settings Settings => Settings.Load(SettingsFile);
@@ -37,6 +38,8 @@ namespace WhatBot.Tests
             };
             start.Environment["HOME"] = Home;
             start.Environment.Remove("WHATBOT_WHATSAPP_URL");
+            if (TZ != null)
+                start.Environment["TZ"] = TZ;
             if (whatsApp != null)
             {
                 start.Environment["WHATBOT_WHATSAPP_URL"] = whatsApp.Url;

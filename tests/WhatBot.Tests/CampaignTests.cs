@@ -8,8 +8,8 @@ namespace WhatBot.Tests
         public void EditsMessagesInTabsWithPlaceholdersFormattingAndSpintax()
         {
             var app = new AppRun().Run(null,
-                "type textMessage Hi", "select textMessage 0 2", "click Bold",
-                "select textMessage 4 0", "click Insert", "click First name",
+                "type textMessage Hi", "select textMessage 0 2", "click Bold", "select textMessage 1 2", "click Italic",
+                "select textMessage 2 2", "click Strike", "select textMessage 8 0", "click Insert", "click First name",
                 "click Spintax", "type tbVariants Hello\\n\\nHey", "click Insert spintax",
                 "click Add message", "select tvMessages 1", "type textMessage Second", "show",
                 "select tvMessages 0", "show",
@@ -17,10 +17,10 @@ namespace WhatBot.Tests
             Assert.Contains("MENU: First name / Last name / Full name / Random tag / Var1 / Var2 / Var3 / Var4 / Var5 / Spintax / Emoji", app.Output);
             Assert.Contains("tabView tvMessages: Message 1 | *Message 2", app.Shown(0));
             Assert.Contains("textMessage: Second", app.Shown(0));
-            Assert.Contains("textMessage: *Hi*[[FirstName]]{{Hello|Hey}}", app.Shown(1));
+            Assert.Contains("textMessage: *_~Hi~_*[[FirstName]]{{Hello|Hey}}", app.Shown(1));
             Assert.Contains("tabView tvMessages: *Message 1", app.Shown(2));
-            Assert.Contains("textMessage: *Hi*[[FirstName]]{{Hello|Hey}}", app.Shown(2));
-            Assert.Equal(new[] { "*Hi*[[FirstName]]{{Hello|Hey}}" }, app.Settings.Messages);
+            Assert.Contains("textMessage: *_~Hi~_*[[FirstName]]{{Hello|Hey}}", app.Shown(2));
+            Assert.Equal(new[] { "*_~Hi~_*[[FirstName]]{{Hello|Hey}}" }, app.Settings.Messages);
         }
 
         [Fact]
@@ -58,6 +58,21 @@ namespace WhatBot.Tests
             Assert.Contains("textField tbSleepFor: 30", app.Shown(1));
             var settings = app.Settings;
             Assert.Equal((2, 7, true, 10, 30), (settings.DelayStart, settings.DelayEnd, settings.ActivateSleep, settings.SleepAfter, settings.SleepFor));
+        }
+
+        [Fact]
+        public void DialogsOpenWithoutASettingsFileAndTheSchedulerKeepsSummerTime()
+        {
+            var app = new AppRun { TZ = "Europe/Rome" };
+            // the settings file that the start wrote is removed while the app waits
+            var removed = Task.Run(() => { while (!File.Exists(app.SettingsFile)) Thread.Sleep(20); Thread.Sleep(200); File.Delete(app.SettingsFile); });
+            app.Run(null, "wait 3", "click Sent campaigns", "show", "click OK", "click Settings", "show", "click Cancel",
+                "click Scheduler", "type pickerDateTime 2027-07-01 12:00:00", "click OK", "No");
+            Assert.True(removed.IsCompletedSuccessfully);
+            Assert.DoesNotContain("EXCEPTION", app.Output);
+            Assert.StartsWith("SentCampaignsController", app.Shown(0));
+            Assert.Contains("textField tbDelayEnd: 5", app.Shown(1));
+            Assert.Equal(new DateTime(2027, 7, 1, 10, 0, 0, DateTimeKind.Utc), app.Settings.CampaignSendingTime.Value.ToUniversalTime());
         }
 
         [Fact]

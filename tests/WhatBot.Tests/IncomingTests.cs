@@ -11,7 +11,7 @@ namespace WhatBot.Tests
         {
             using var whatsApp = new StandIn();
             whatsApp.Incoming(Alice, "What is the PRICE?");
-            whatsApp.Incoming(Alice, "price and cost?");
+            whatsApp.Incoming(Alice, "price, cost and shipping?");
             whatsApp.Incoming(Bob, "hello");
             var app = new AppRun();
             string menu = Path.Combine(app.Home, "menu.pdf");
@@ -20,7 +20,7 @@ namespace WhatBot.Tests
                 "click Welcome message", "type tbMessage Welcome [[FirstName]]!", "click Save",
                 "click Add rule", "type tbRuleName Price", "type tbKeywords price", "type tbMessage Price is 10",
                 "click Attach", "click Documents", "type tbFileName " + menu, "type tbCaption Menu", "click Add", "click Save",
-                "click Add rule", "type tbRuleName Cost", "type tbKeywords cost, shipping", "type tbMessage Ask us", "click Save" }
+                "click Add rule", "type tbRuleName Cost", "type tbKeywords cost, shipping,", "type tbMessage Ask us", "click Save" }
                 .Concat(AppRun.OpenWhatsApp).Concat(new[] { "click btnAutoReply", "wait 12" }).ToArray());
             string sent = whatsApp.Sent();
             Assert.Single(sent.Split("Welcome Alice!").Skip(1));

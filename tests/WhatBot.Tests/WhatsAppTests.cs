@@ -48,8 +48,9 @@ namespace WhatBot.Tests
             using var whatsApp = new StandIn();
             var app = new AppRun().Run(whatsApp, AppRun.OpenWhatsApp.Concat(AppRun.Import($"Alice,{Alice}\\nBob,{Bob}"))
                 .Concat(new[] { "click Settings", "type tbDelayStart 2", "type tbDelayEnd 2", "click Apply", "type textMessage Hello",
-                    "click Send", "click Stop", "OK", "wait 5" }).ToArray());
+                    "click Add message", "select tvMessages 1", "type textMessage Again", "click Send", "click Stop", "OK", "wait 5" }).ToArray());
             Assert.Contains("ALERT STOPPED: STOP", app.Output);
+            Assert.DoesNotContain("Again", whatsApp.Sent());
             Assert.Contains(Alice, whatsApp.Sent());
             Assert.DoesNotContain(Bob, whatsApp.Sent());
             Assert.Empty(app.Settings.SentCampaigns);
