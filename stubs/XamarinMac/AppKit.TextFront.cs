@@ -52,7 +52,7 @@ namespace AppKit
             }
         }
 
-        /// <summary>Throws off the main thread, as Xamarin.Mac's debug builds do when a view or alert is used there.</summary>
+        /// <summary>Throws off the main thread, as Xamarin.Mac's debug builds do when a view, alert or panel is used there.</summary>
         internal static void EnsureUIThread()
         {
             if (MainThreadId != -1 && Environment.CurrentManagedThreadId != MainThreadId)
