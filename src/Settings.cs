@@ -117,10 +117,7 @@ namespace WhatBot
                 // The using block closes the reader even when Deserialize throws.
                 using (StreamReader Reader = new StreamReader(FName))
                 {
-                    Settings obj;
-                    obj = (Settings)SettingsXML.Deserialize(Reader);
-
-                    return obj;
+                    return (Settings)SettingsXML.Deserialize(Reader);
                 }
             }
             catch (Exception e)

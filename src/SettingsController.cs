@@ -103,27 +103,19 @@ namespace WhatBot
             // Reloaded rather than reusing the copy from ViewWillAppear, so other settings take
             // whatever is on disk at apply time.
             var settings = Settings.Load(SettingsFileName) ?? new Settings();
-            int result = 0;
             // When parsing fails, TryParse sets the out value to 0, so "abc" or an empty field
             // stores 0. The two delays are stored as entered, and no order between them is
             // enforced here.
-            int.TryParse(tbDelayStart.StringValue, out result);
-            settings.DelayStart = result;
-            int result2 = 0;
-            int.TryParse(tbDelayEnd.StringValue, out result2);
-            settings.DelayEnd = result2;
+            int.TryParse(tbDelayStart.StringValue, out settings.DelayStart);
+            int.TryParse(tbDelayEnd.StringValue, out settings.DelayEnd);
 
             settings.ActivateSleep = cbActivateSleep.State == NSCellStateValue.On;
             // With sleep off, both sleep values are reset to 0, so numbers typed into the disabled
             // fields are not kept.
             if (cbActivateSleep.State == NSCellStateValue.On)
             {
-                int result3 = 0;
-                int.TryParse(tbSleepAfter.StringValue, out result3);
-                settings.SleepAfter = result3;
-                int result4 = 0;
-                int.TryParse(tbSleepFor.StringValue, out result4);
-                settings.SleepFor = result4;
+                int.TryParse(tbSleepAfter.StringValue, out settings.SleepAfter);
+                int.TryParse(tbSleepFor.StringValue, out settings.SleepFor);
             }
             else
             {
