@@ -126,15 +126,15 @@ namespace WhatBot
                 if (!ImportManuallyController.IsNumeric(number))
                     continue;
 
-                Contact cnt = new Contact
+                Contact contact = new Contact
                 {
                     ID = number + "@c.us",
                     Name = lineElements[0].Trim() != "" ? lineElements[0].Trim() : "N/A",
                     Number = number
                 };
                 for (int i = 0; i < 5 && i + 2 < lineElements.Length; i++)
-                    cnt.Variables[i] = lineElements[i + 2].Trim();
-                Contacts.Add(cnt);
+                    contact.Variables[i] = lineElements[i + 2].Trim();
+                Contacts.Add(contact);
             }
 
             lblTotal.StringValue = string.Format("Total: {0}", Contacts.Count);

@@ -179,7 +179,7 @@ namespace WhatBot
                 }
                 if (IsNumeric(number))
                 {
-                    Contact cnt = new Contact
+                    Contact contact = new Contact
                     {
                         //Id is used to communicate with WhatsApp so a @c.us is needed.
                         ID = number + "@c.us",
@@ -190,13 +190,13 @@ namespace WhatBot
                     // and the first occurrence keeps its name.
                     if (cbRemoveDuplicates.State == NSCellStateValue.On)
                     {
-                        if (Contacts.Find(delegate (Contact x) { return x.Number == cnt.Number; }) != null) {
+                        if (Contacts.Find(delegate (Contact x) { return x.Number == contact.Number; }) != null) {
                             Duplicates++;
                             continue;
                         }
 
                     }
-                    Contacts.Add(cnt);
+                    Contacts.Add(contact);
                 }
             }
 

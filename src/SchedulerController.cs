@@ -92,11 +92,11 @@ namespace WhatBot
         /// </summary>
         private NSDate DateTimeToNSDate(DateTime? date)
         {
-            DateTime ret = new DateTime(2001, 1, 1, 0, 0, 0);
+            DateTime referenceDate = new DateTime(2001, 1, 1, 0, 0, 0);
             if (date == null)
                 return null;
             else
-                return NSDate.FromTimeIntervalSinceReferenceDate((TimeZone.CurrentTimeZone.ToUniversalTime(date.Value) - ret).TotalSeconds);
+                return NSDate.FromTimeIntervalSinceReferenceDate((TimeZone.CurrentTimeZone.ToUniversalTime(date.Value) - referenceDate).TotalSeconds);
         }
 
         /// <summary>
