@@ -13,7 +13,6 @@ namespace WhatBot
 {
     public partial class ViewController : NSViewController
     {
-        private string AppName;
         private string AppPath;
         private string AppSettingsFile;
         private Settings AppSettings;
@@ -112,8 +111,6 @@ namespace WhatBot
         {
             base.ViewDidLoad ();
 
-            AppName = System.Diagnostics.Process.GetCurrentProcess().ProcessName + ".app";
-            string AppDir = AppContext.BaseDirectory.Replace("/" + AppName + "/Contents/MonoBundle/", "");
             AppPath =  AppContext.BaseDirectory;
 
             // init settings structure
