@@ -37,10 +37,13 @@ namespace AppKit
             }) { IsBackground = true }.Start();
         }
 
+        /// <summary>True on the main thread, and before the loop starts.</summary>
+        private static bool OnMainThread => MainThreadId == -1 || Environment.CurrentManagedThreadId == MainThreadId;
+
         /// <summary>Runs the action on the main thread and waits for it, as InvokeOnMainThread does.</summary>
         public static void Invoke(Action action)
         {
-            if (MainThreadId == -1 || Environment.CurrentManagedThreadId == MainThreadId)
+            if (OnMainThread)
             {
                 action();
                 return;
@@ -55,7 +58,7 @@ namespace AppKit
         /// <summary>Throws off the main thread, as Xamarin.Mac's debug builds do when a view, alert or panel is used there.</summary>
         internal static void EnsureUIThread()
         {
-            if (MainThreadId != -1 && Environment.CurrentManagedThreadId != MainThreadId)
+            if (!OnMainThread)
                 throw new AppKitThreadAccessException();
         }
 
